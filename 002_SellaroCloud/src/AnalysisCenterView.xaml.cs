@@ -1,0 +1,26 @@
+using Microsoft.Expression.Drawing.Core;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using Galmevo.Wcf;
+using Sellaro.Cloud.UserService;
+using Sellaro.Cloud.Common;
+
+namespace Sellaro.Cloud
+{
+    /// <summary>
+    /// Interaction logic for AnalysisCenterView.xaml
+    /// </summary>
+    public partial class AnalysisCenterView : UserControl
+    {
+
+        /// <summary>
+        /// Only loads the XAML-defined layout; it keeps no code-behind state.
+        /// </summary>
+        public AnalysisCenterView()
+        {
+            InitializeComponent();
+        }
+
+    }
+}
