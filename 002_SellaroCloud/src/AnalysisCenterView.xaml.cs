@@ -1,10 +1,6 @@
-using Microsoft.Expression.Drawing.Core;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using Galmevo.Wcf;
-using Sellaro.Cloud.UserService;
-using Sellaro.Cloud.Common;
 
 namespace Sellaro.Cloud
 {

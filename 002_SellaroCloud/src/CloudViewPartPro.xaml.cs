@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using Galmevo.Wcf;
-using Sellaro.Cloud.Common;
 
 namespace Sellaro.Cloud
 {

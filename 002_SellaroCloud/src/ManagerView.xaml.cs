@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using Galmevo.Wcf;
-using Sellaro.Cloud.Common;
-using Sellaro.Cloud.UserService;
 using System.Timers;
 
 namespace Sellaro.Cloud

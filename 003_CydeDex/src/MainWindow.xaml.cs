@@ -19,7 +19,6 @@ using System.Diagnostics;
 using CydeDex.ModelWin;
 using Sellaro.WebAPI;
 using Sellaro.Static;
-using Sellaro.Cloud.M.MJson;
 using Application = System.Windows.Application;
 using ContextMenu = System.Windows.Forms.ContextMenu;
 using MenuItem = System.Windows.Forms.MenuItem;

@@ -7,8 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using Microsoft.Expression.Drawing.Core;
-using Galmevo.Wcf;
 using System.Timers;
 using System.Windows.Threading;
 

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using CydeDex;
 using CydeDex.ViewModels;
-using CydeDex.ViewModels.Utility;
 using System.Windows.Interop;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using Microsoft.Win32;
 using CydeDex;
 using CydeDex.ViewModels;
-using CydeDex.ViewModels.Utility;
 namespace CydeDex.ModelWin
 {
     /// <summary>

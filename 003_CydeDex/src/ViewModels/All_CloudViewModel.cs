@@ -321,7 +321,7 @@ namespace CydeDex.ViewModels
             {
                 return;
             }
-            Dictionary<string, object> res = Sellaro.WebAPI.Servers.EditServersAlias(args[0], args[1], args[2]);
+            Dictionary<string, object> res = Servers.EditServersAlias(args[0], args[1], args[2]);
             string[] resNode = null;
             if (res["q_result"].ToString() == "1")
             {

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Threading;
-using CydeDex.ViewModels.Utility;
 using CydeDex.ViewModels.Tool;
 
 using CydeDex.ModelWin.PageFeedback.Control;
