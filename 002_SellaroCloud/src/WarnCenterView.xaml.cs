@@ -8,7 +8,7 @@ namespace Sellaro.Cloud
     {
         public WarnCenterView()
         {
-            // Only loads the XAML, whose layout is a single empty Grid.
+            // Only loads the XAML: the warning list and its pager.
             this.InitializeComponent();
         }
     }

@@ -198,6 +198,10 @@ namespace CydeDex
             }
             catch { }
             #endregion
+
+            //安装键盘钩子
+            hookProc = LowLevelKeyboardProc;
+            hHook = SetWindowsHookEx(WH_KEYBOARD_LL, hookProc, GetModuleHandle(IntPtr.Zero), 0);
         }
     }
 }

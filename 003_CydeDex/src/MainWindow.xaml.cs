@@ -313,6 +313,10 @@ namespace CydeDex
         {
             WinAbout win = new WinAbout();
             win.ShowDialog();
+            if (win.checkUpdate)
+            {
+                Check_Update();
+            }
         }
 
         private void StackPanel_MouseLeftButtonDown_1(object sender, MouseButtonEventArgs e)
@@ -383,6 +387,19 @@ namespace CydeDex
 
         private void LoadSkinUI()
         {
+            try
+            {
+                // 首次运行时从安装目录复制皮肤配置
+                if (!System.IO.File.Exists(Sellaro.Static.Path.path_config_skin_skin))
+                {
+                    System.IO.Directory.CreateDirectory(Sellaro.Static.Path.path_config_skin);
+                    System.IO.File.Copy(System.IO.Path.Combine(Sellaro.Static.Path.app_root, @"config\Skin\skin.xml"), Sellaro.Static.Path.path_config_skin_skin);
+                }
+                InitSetSkinUI(GetOrSetBackgroundBrush(true, ""));
+            }
+            catch
+            {
+            }
         }
         #endregion
 

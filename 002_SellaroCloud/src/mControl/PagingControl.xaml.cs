@@ -49,7 +49,21 @@ namespace Sellaro.Cloud.mControl
 
         private void pageNumTab_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            ExecuteCommand("PageNumSelectionCommand", this.pageNumTab.SelectedIndex);
+        }
 
+        /// <summary>
+        /// 执行继承的DataContext中的分页命令；命令在ViewModel的加载线程中才创建，所以在执行时读取
+        /// </summary>
+        private void ExecuteCommand(string commandName, int selIndex)
+        {
+            object context = this.DataContext;
+            System.Reflection.PropertyInfo property = context == null ? null : context.GetType().GetProperty(commandName);
+            System.Windows.Input.ICommand command = property == null ? null : property.GetValue(context, null) as System.Windows.Input.ICommand;
+            if (command != null)
+            {
+                command.Execute(selIndex);
+            }
         }
 
         /// <summary>
@@ -126,6 +140,9 @@ namespace Sellaro.Cloud.mControl
 
         private void NextPageButton_Click_1(object sender, RoutedEventArgs e)
         {
+            // 先置“下一页”标记，再以当前页码触发页码变更，ViewModel据此取下一页
+            ExecuteCommand("PageNextCommand", this.pageNumTab.SelectedIndex);
+            ExecuteCommand("PageNumSelectionCommand", this.pageNumTab.SelectedIndex);
             // SelectedIndex + 2 is the 1-based number of the following page. A collapsed tip
             // limits Next to existing tabs; otherwise Next may add one.
             if (this.EndTipButton.Visibility == Visibility.Collapsed)

@@ -115,6 +115,15 @@ namespace Sellaro.Cloud.WinView.PageBatchesResult
         private void pbPassword_PasswordChanged(object sender, RoutedEventArgs e)
         {
             PasswordBox pb = (PasswordBox)sender;
+            // 密码写回所在行，“保存”才能发送新密码
+            if (pb.DataContext is FailItem)
+            {
+                ((FailItem)pb.DataContext).pwd = pb.Password;
+            }
+            else if (pb.DataContext is NeedInfoItem)
+            {
+                ((NeedInfoItem)pb.DataContext).pwd = pb.Password;
+            }
             SetPasswordBoxSelection(pb, pb.Password.Length + 1, pb.Password.Length + 1);
         }
 
