@@ -5,6 +5,7 @@ using CydeDex.Common;
 using System.Threading;
 using GalaSoft.MvvmLight.Messaging;
 using Sellaro.Static;
+using Sellaro.WebAPI;
 using System.Windows;
 
 namespace CydeDex.ViewModels
@@ -68,10 +69,19 @@ namespace CydeDex.ViewModels
             webApiActiveTimer.Start();
         }
 
+        /// <summary>
+        /// 每秒检查threadFlag，约每分钟请求一次服务器保持会话
+        /// </summary>
         private static void dTimer_Tick()
         {
+            int seconds = 0;
             do
             {
+                Thread.Sleep(1000);
+                if (threadFlag && ++seconds % 60 == 0)
+                {
+                    ApiHelper.RequestPost("a/user/active", "");
+                }
             } while (threadFlag);
         }
         private static bool threadFlag = false;
