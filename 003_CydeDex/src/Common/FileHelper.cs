@@ -23,7 +23,7 @@ namespace CydeDex.Common
         {
             try
             {
-                string strPath = Sellaro.Static.Path.path_data;
+                string strPath = Sellaro.Static.Path.path_data + "\\";
                 int i = 100;
                 while (!Directory.Exists(strPath + userName) && i > 1)
                 {

@@ -325,7 +325,7 @@ namespace CydeDex.ViewModels
             string[] resNode = null;
             if (res["q_result"].ToString() == "1")
             {
-                FileHelper.WriteUserServerInfo(args[1], args[0], args[3], args[4], args[5]);
+                FileHelper.WriteUserServerInfo(args[1], ViewModelLocator.CLOUD_USER_NAME, args[3], args[4], args[5]);
                 // After a successful rename the first page is reloaded. The pager position is not
                 // reset by this call.
                 InitServersViewModel();
