@@ -1,0 +1,52 @@
+using System.Xml.Linq;
+using CydeDex.Common;
+using CydeDex.ViewModels;
+using GalaSoft.MvvmLight.Messaging;
+using Xunit;
+
+namespace CydeDex.Tests
+{
+    public class CloudLoginTests : ClientTest
+    {
+        [Fact]
+        public void LoginCloud_OpensCloudViewAndKeepsHistory()
+        {
+            LoginCloud();
+
+            Assert.Equal("admin", ViewModelLocator.CLOUD_USER_NAME);
+            Assert.Equal(new[] { "admin", "Admin@2026", "1", "0" }, FileHelper.GetLocalCloudLogin()["admin"]);
+        }
+
+        [Fact]
+        public void LoginCloud_WrongPassword_ShowsServerTextAndUnlocks()
+        {
+            string[] error = Receive<string[]>("LoginView_ErrorMsg", () =>
+                Messenger.Default.Send<object>(new string[] { "admin", "wrong", "1", "0" }, "MainViewModel_LoginCloud"));
+
+            Assert.Equal(new[] { "cloudView", "用户名或密码错误" }, error);
+            WaitUnlocked();
+        }
+
+        [Fact]
+        public void LoginCloud_ClientNotNewerThanServerApi_IsRefused()
+        {
+            string config = Sellaro.Static.Path.path_config_update;
+            XDocument doc = XDocument.Load(config);
+            string version = doc.Root.Element("ClientUpdateInfo").Element("NowVersion").Value;
+            doc.Root.Element("ClientUpdateInfo").SetElementValue("NowVersion", "1.2");
+            doc.Save(config);
+            try
+            {
+                string[] error = Receive<string[]>("LoginView_ErrorMsg", () =>
+                    Messenger.Default.Send<object>(new string[] { "admin", "Admin@2026", "1", "0" }, "MainViewModel_LoginCloud"));
+
+                Assert.Equal(new[] { "cloudView", "客户端版本过低，请更新客户端" }, error);
+            }
+            finally
+            {
+                doc.Root.Element("ClientUpdateInfo").SetElementValue("NowVersion", version);
+                doc.Save(config);
+            }
+        }
+    }
+}
