@@ -12,9 +12,7 @@ namespace CydeDex.Tests
 
         public CloudServersTests()
         {
-            LoginCloud();
-            model = new CloudServersViewModel();
-            WaitFor(() => model.AllServerInfoList != null);
+            model = OpenServerList();
         }
 
         [Fact]

@@ -13,9 +13,7 @@ namespace CydeDex.Tests
 
         public ServerLinkTests()
         {
-            LoginCloud();
-            model = new CloudServersViewModel();
-            WaitFor(() => model.AllServerInfoList != null);
+            model = OpenServerList();
         }
 
         private Servers Row(string serverID)

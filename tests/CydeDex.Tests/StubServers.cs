@@ -126,5 +126,16 @@ namespace CydeDex.Tests
             Assert.Equal("SetCloudView", message);
             WaitUnlocked();
         }
+
+        /// <summary>
+        /// Logs in and waits for the server list's first page.
+        /// </summary>
+        internal static CloudServersViewModel OpenServerList()
+        {
+            LoginCloud();
+            CloudServersViewModel model = new CloudServersViewModel();
+            WaitFor(() => model.AllServerInfoList != null);
+            return model;
+        }
     }
 }
