@@ -71,7 +71,8 @@ namespace CydeDex
             {
                 if (this.stb_winClose_mes == "SetRemoteView")
                 {
-                    ViewModelLocator._main.SetCurrentView(new RemoteViewModel());
+                    // 从登录界面直接连接时没有服务器列表可返回
+                    ViewModelLocator._main.SetCurrentView(new RemoteViewModel { BackVisibility = ViewModelLocator.currentViewFlag == "LoginView" ? "Collapsed" : "Visible" });
                     ViewModelLocator.SetCurrentViewFlag("RemoteView");
 
                     Dictionary<string, string> info = ViewModelLocator.GetAppAgentInfo();

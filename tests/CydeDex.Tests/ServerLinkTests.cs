@@ -43,6 +43,20 @@ namespace CydeDex.Tests
         }
 
         [Fact]
+        public void BackFromRemoteView_ShowsServerListAndForgetsAgent()
+        {
+            SaveCredentials("SRV-A01", "127.0.0.2", "Web01@pwd");
+            Receive<string>("MainWindowsMes", () => Messenger.Default.Send<object>(Row("SRV-A01"), "CloudServersViewModel_Click_RemoteLink"));
+            ViewModelLocator._main.SetCurrentView(new RemoteViewModel());
+            Assert.Equal("127.0.0.2", ViewModelLocator.GetAppAgentInfo()["serverip"]);
+
+            Messenger.Default.Send<string>("返回登录", "RemoteViewModel_BackServersView");
+
+            Assert.IsType<CloudManagerViewModel>(ViewModelLocator._main.CurrentViewModel);
+            Assert.False(ViewModelLocator.GetAppAgentInfo().ContainsKey("serverip"));
+        }
+
+        [Fact]
         public void Link_WithoutCredentials_AsksForThem()
         {
             string[] ask = Receive<string[]>("CloudServersView_RemoteLink", () => Messenger.Default.Send<object>(Row("SRV-B01"), "CloudServersViewModel_Click_RemoteLink"));

@@ -14,6 +14,9 @@ namespace CydeDex.ViewModels
             Messenger.Default.Register<string>(this, "RemoteViewModel_BackServersView", RemoteViewModel_BackServersView);
         }
 
+        //返回按钮：只在从服务器列表进入时显示
+        public string BackVisibility { get; set; }
+
         /// <summary>
         /// Unregistering stops the back message from reaching a view model that is no longer shown.
         /// </summary>
