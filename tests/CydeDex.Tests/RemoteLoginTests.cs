@@ -25,6 +25,21 @@ namespace CydeDex.Tests
         }
 
         [Fact]
+        public void ClearHistory_NextLoginDoesNotWriteItBack()
+        {
+            Receive<string>("MainWindowsMes", () => SendRemoteLogin("127.0.0.2", "Web01@pwd"));
+            WaitUnlocked();
+            Messenger.Default.Send<string>("", "ZModelMainView_BackLoginView");
+            Assert.Contains("127.0.0.2", ((MainViewModel)ViewModelLocator._main.CurrentViewModel).UserRemoteLoginInfo.Keys);
+
+            Messenger.Default.Send<string>("remoteUser", "MainViewModel_Clear");
+            Assert.Equal("SetRemoteView", Receive<string>("MainWindowsMes", () => SendRemoteLogin("127.0.0.5", "Db01@pwd")));
+            WaitUnlocked();
+
+            Assert.Equal(new[] { "127.0.0.5" }, FileHelper.GetLocalRemoteLogin().Keys);
+        }
+
+        [Fact]
         public void LoginRemote_WrongPassword_ShowsAgentText()
         {
             string[] error = Receive<string[]>("LoginView_ErrorMsg", () => SendRemoteLogin("127.0.0.2", "wrong"));

@@ -71,15 +71,17 @@ namespace CydeDex.ViewModels
         //清除登录历史
         private void Execute_Clear(string type)
         {
-            // Any other type value is ignored. Only the stored history is cleared; the two
-            // dictionaries keep their entries.
+            // Any other type value is ignored. The stored history and the matching dictionary are
+            // both cleared, so the next login does not write the cleared entries back.
             if (type == "cloudUser")
             {
                 FileHelper.ClearCloudLogin();
+                _userCloudLoginInfo.Clear();
             }
             else if (type == "remoteUser")
             {
                 FileHelper.ClearRmoteLogin();
+                _userRemoteLoginInfo.Clear();
             }
         }
 
