@@ -18,6 +18,20 @@ namespace CydeDex.Tests
         }
 
         [Fact]
+        public void BackToLogin_NewLoginScreenTakesTheNextLogin()
+        {
+            LoginCloud();
+            MainViewModel before = (MainViewModel)ViewModelLocator._main.CurrentViewModel;
+
+            Messenger.Default.Send<string>("", "ZModelMainView_BackLoginView");
+
+            MainViewModel login = Assert.IsType<MainViewModel>(ViewModelLocator._main.CurrentViewModel);
+            Assert.NotSame(before, login);
+            Assert.Equal("LoginView", ViewModelLocator.currentViewFlag);
+            LoginCloud();
+        }
+
+        [Fact]
         public void LoginCloud_WrongPassword_ShowsServerTextAndUnlocks()
         {
             string[] error = Receive<string[]>("LoginView_ErrorMsg", () =>
