@@ -5,6 +5,7 @@
 using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -13,7 +14,7 @@ JsonObject account = data["account"].AsObject();
 JsonArray servers = data["servers"].AsArray();
 JsonArray agents = data["agents"].AsArray();
 Dictionary<string, DateTime> sessions = new Dictionary<string, DateTime>();
-List<IFormCollection> feedbacks = new List<IFormCollection>();
+List<string[]> feedbacks = new List<string[]>();
 object sync = new object();
 const string ManagementAddress = "127.0.0.1";
 
@@ -77,9 +78,23 @@ app.MapPost("/a/report/server_count", (HttpRequest request) => WithSession(reque
 })));
 app.MapPost("/a/transfer/feedback", (HttpRequest request) =>
 {
-    if (string.IsNullOrEmpty(request.Form["detail"])) return Fail("1301", "反馈内容为空");
-    lock (sync) feedbacks.Add(request.Form);
-    Console.WriteLine("feedback {0}: {1}", feedbacks.Count, request.Form["type"]);
+    // type, detail and contact_way are Base64 of UTF-8 text.
+    string[] names = { "type", "detail", "contact_way" };
+    string[] feedback = new string[names.Length];
+    for (int index = 0; index < names.Length; index++)
+    {
+        try
+        {
+            feedback[index] = new UTF8Encoding(false, true).GetString(Convert.FromBase64String(request.Form[names[index]].ToString()));
+        }
+        catch (Exception error) when (error is FormatException || error is ArgumentException)
+        {
+            return Fail("1302", names[index] + " 编码错误");
+        }
+    }
+    if (feedback[1].Length == 0) return Fail("1301", "反馈内容为空");
+    lock (sync) feedbacks.Add(feedback);
+    Console.WriteLine("feedback {0} [{1}] {2} ({3})", feedbacks.Count, feedback[0], feedback[1], feedback[2]);
     return Ok(null);
 });
 

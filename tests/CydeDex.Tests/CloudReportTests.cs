@@ -61,10 +61,11 @@ namespace CydeDex.Tests
         [Fact]
         public void Feedback_IsTakenByTheServer()
         {
-            Func<string, string> base64 = text => Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
+            // As PageSubmit builds the form: Base64 of UTF-8, then escaped, so a '+' in it stays a '+'.
+            Func<string, string> base64 = text => Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(text)));
             Dictionary<string, object> result = ApiHelper.RequestPost("a/transfer/feedback",
                 string.Format("type={0}&detail={1}&contact_way={2}&os={3}&framework={4}",
-                    base64("功能建议"), base64("希望支持批量导出"), base64("未填写"), base64(Environment.OSVersion.ToString()), base64(Environment.Version.ToString())));
+                    base64("程序错误"), base64("希望支持批量导出"), base64("未填写"), base64(Environment.OSVersion.ToString()), base64(Environment.Version.ToString())));
 
             Assert.Equal("1", result["q_result"].ToString());
         }

@@ -133,7 +133,8 @@ namespace CydeDex.ModelWin.PageFeedback
             Dictionary<string, object> resultDict = new Dictionary<string, object>();
             resultDict=Sellaro.WebAPI.ApiHelper.RequestPost("a/transfer/feedback",
                 string.Format("type={0}&detail={1}&contact_way={2}&os={3}&framework={4}",
-                                base_type,base_detail,base_contactway,base_osversion,base_netversion));
+                                Uri.EscapeDataString(base_type), Uri.EscapeDataString(base_detail), Uri.EscapeDataString(base_contactway),
+                                Uri.EscapeDataString(base_osversion), Uri.EscapeDataString(base_netversion)));
             string dataCloudTransferResult = resultDict["q_result"].ToString();
             //根据状态码判断
             string result = "fail";
