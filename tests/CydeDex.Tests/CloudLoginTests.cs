@@ -42,19 +42,24 @@ namespace CydeDex.Tests
         }
 
         [Fact]
-        public void LoginCloud_ClientNotNewerThanServerApi_IsRefused()
+        public void LoginCloud_ClientOlderThanServerApi_IsRefused_SameVersionIsTaken()
         {
             string config = Sellaro.Static.Path.path_config_update;
             XDocument doc = XDocument.Load(config);
             string version = doc.Root.Element("ClientUpdateInfo").Element("NowVersion").Value;
-            doc.Root.Element("ClientUpdateInfo").SetElementValue("NowVersion", "1.2");
-            doc.Save(config);
             try
             {
+                doc.Root.Element("ClientUpdateInfo").SetElementValue("NowVersion", "1.1.9");
+                doc.Save(config);
                 string[] error = Receive<string[]>("LoginView_ErrorMsg", () =>
                     Messenger.Default.Send<object>(new string[] { "admin", "Admin@2026", "1", "0" }, "MainViewModel_LoginCloud"));
-
                 Assert.Equal(new[] { "cloudView", "客户端版本过低，请更新客户端" }, error);
+                WaitUnlocked();
+
+                // the server's API version is "1.2"
+                doc.Root.Element("ClientUpdateInfo").SetElementValue("NowVersion", "1.2");
+                doc.Save(config);
+                LoginCloud();
             }
             finally
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using CydeDex.ViewModels;
 using Sellaro.WebAPI;
@@ -31,11 +32,13 @@ namespace CydeDex.Tests
             CloudAnalysisCenterViewModel model = new CloudAnalysisCenterViewModel();
             WaitFor(() => model.ChartsPrologItems != null);
 
-            Assert.Equal(13, model.AllProLogList.Count);
-            Assert.Equal(new Dictionary<string, int> { { "ddos", 930 }, { "cc", 126 }, { "sql", 23 }, { "xss", 14 }, { "webshell", 42 } }, model.ChartsPrologItems);
+            Assert.Equal(10, model.AllProLogList.Count);
+            Assert.Equal(new Dictionary<string, int> { { "ddos", 420 }, { "cc", 99 }, { "sql", 20 }, { "xss", 14 }, { "webshell", 42 } }, model.ChartsPrologItems);
+            List<string> firstPage = model.AllProLogList.Select(log => log.alias + log.time).ToList();
 
             model.PageNumSelectionCommand.Execute(1);
             Assert.Equal(3, model.AllProLogList.Count);
+            Assert.Empty(model.AllProLogList.Select(log => log.alias + log.time).Intersect(firstPage));
             Assert.Equal(2, model.PrologPageShowStyle);
         }
 

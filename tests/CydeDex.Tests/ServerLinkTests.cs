@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using CydeDex.Common;
 using CydeDex.ViewModels;
 using GalaSoft.MvvmLight.Messaging;
 using Sellaro.Cloud.M;
@@ -120,6 +122,20 @@ namespace CydeDex.Tests
 
             string message = Receive<string>("MainWindowsMes", () => Messenger.Default.Send<object>(Row("SRV-A01"), "CloudServersViewModel_Click_RemoteLink"));
             Assert.Equal("SetRemoteView", message);
+        }
+
+        [Fact]
+        public void EditServer_OpensWithWhatWasSavedForTheRow()
+        {
+            Servers spaced = new Servers { serverID = "SRV B02", userid = "10001", alias = "b-02", wwwip = "127.0.1.2" };
+            SaveCredentials(spaced.serverID, "127.0.1.2", "B02@pwd");
+            Assert.Equal(new[] { "", "10001", "SRV B02", "b-02", "127.0.1.2", "root", "B02@pwd" }, Receive<string[]>("CloudServersView_EditServerInfo", () =>
+                Messenger.Default.Send<object>(spaced, "CloudServersViewModel_Click_EditServerInfo")));
+
+            // a saved file that holds nothing: the dialog opens as for a server never saved
+            File.WriteAllText(string.Format(@"{0}\data\admin\{1}.dat", Sellaro.Static.Path.root, Utils.Hash_MD5_16("SRV-B03", true)), "");
+            Assert.Equal(new[] { "", "10001", "SRV-B03", "dns-01", "127.0.1.3", "", "" }, Receive<string[]>("CloudServersView_EditServerInfo", () =>
+                Messenger.Default.Send<object>(Row("SRV-B03"), "CloudServersViewModel_Click_EditServerInfo")));
         }
     }
 }

@@ -33,7 +33,7 @@ namespace ClientServerManager
 
         /// <summary>
         /// 返回代理端的应答(validres, update, serverID, serverip, AgentVersion, LibraryVersion, agentOS, session, updatePort)，
-        /// 另加本客户端版本及登录用户，供升级使用。连接失败时validres为原因，update为"0"
+        /// 另加本客户端版本及登录用户，供升级使用。连接失败时validres为原因；应答缺少update时为"0"，缺少serverID时为空
         /// </summary>
         private Dictionary<string, string> Request(string ip, int port, string path, string form, string user, string pwd)
         {
@@ -47,7 +47,15 @@ namespace ClientServerManager
             if (!res.ContainsKey("validres"))
             {
                 res["validres"] = res.ContainsKey("e_msg") ? res["e_msg"] : "连接服务器失败";
+            }
+            // 调用方直接读取update与serverID
+            if (!res.ContainsKey("update"))
+            {
                 res["update"] = "0";
+            }
+            if (!res.ContainsKey("serverID"))
+            {
+                res["serverID"] = "";
             }
             res["ClientVersion"] = clientVersion;
             res["userName"] = user;

@@ -72,6 +72,8 @@ namespace CydeDex.Common
         /// <returns></returns>
         public static string[] ReadUserServerInfo(string serverID, string user, string ip, string wwwip)
         {
+            // 与WriteUserServerInfo相同，去掉换行和空格后再取文件名
+            serverID = serverID.Replace("\n", "").Replace(" ", "");
             string file = Utils.Hash_MD5_16(serverID, true);
             string path = string.Format(@"{0}\data\{1}\{2}.dat", Sellaro.Static.Path.root, user, file);
 

@@ -98,7 +98,7 @@ namespace CydeDex.Common
         /// <returns></returns>
         private static string FormatXMLStr(string strGet)
         {
-            Regex re = new Regex("[-|:| |/]|.]", RegexOptions.IgnoreCase);
+            Regex re = new Regex("[-|:| |/|.]", RegexOptions.IgnoreCase);
             strGet = re.Replace(strGet, "_");
             return strGet;
         }

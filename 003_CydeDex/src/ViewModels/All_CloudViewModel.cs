@@ -184,8 +184,8 @@ namespace CydeDex.ViewModels
             string passwd = string.Empty;
             string userName = string.Empty;
             string loginPortStr = string.Empty;
-            // This dereferences userInfo with no null check, unlike the link and logout handlers.
-            if (userInfo.Length >= 4)
+            // A saved file that cannot be read gives null, and the dialog opens as for no saved info.
+            if (userInfo != null && userInfo.Length >= 4)
             {
                 passwd = userInfo[1];
                 userName = userInfo[2];
@@ -245,8 +245,8 @@ namespace CydeDex.ViewModels
                 serverAlias = args[5];
             }
             // Every path below reaches the UnlockView at the end, so the view is unlocked even
-            // when the failure branch already unlocked it once. An exception from the login call
-            // or a missing dictionary key would skip both unlocks.
+            // when the failure branch already unlocked it once. The login call does not throw, and
+            // its reply always holds the validres, update and serverID keys read here.
             ViewModelLocator._main.LockView();
 
             // The array layout is { action, key, a2, a3, a4, optional alias }: args[0] picks the
@@ -561,9 +561,8 @@ namespace CydeDex.ViewModels
         {
             PageNumSelectionCommand = new RelayCommand<int>((x) => Execute_SelectionChangedCommand(x));
             PageNextCommand = new RelayCommand<int>((x) => Execute_PageNextCommand(x));
-            // The first load asks for 15 rows, but later pages use PageNum (10). As a result, a
-            // 10-row page is never treated as the last one.
-            UpdateListShow(Prolog.GetAllPrologList("1", "15"));
+            // The first page has PageNum rows, as the later pages do.
+            UpdateListShow(Prolog.GetAllPrologList("1", PageNum.ToString()));
         }
         private void UpdateListShow(ObservableCollection<Prolog> listBuf)
         {

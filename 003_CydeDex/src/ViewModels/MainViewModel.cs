@@ -244,9 +244,9 @@ namespace CydeDex.ViewModels
 
         #region 附加功能
         /// <summary>
-        /// Returns 1 only when the client is strictly newer, and 0 for equal versions or an
-        /// unparseable string. Example: client "1.2.0" against API "1.2" gives 1, because the
-        /// missing build number counts as lower than 0. "1.2.0" against "1.2.0" gives 0.
+        /// Returns 1 when the client is the same as or newer than the API, and 0 for an older client
+        /// or an unparseable string. Example: client "1.2.0" against API "1.2" gives 1, because the
+        /// missing build number counts as lower than 0. "1.2.0" against "1.2.0" gives 1 too.
         /// </summary>
         private int ValidApiVersion(string clientVersion, string apiVersion)
         {
@@ -254,7 +254,7 @@ namespace CydeDex.ViewModels
             {
                 Version client = new Version(clientVersion);
                 Version api = new Version(apiVersion);
-                if (client > api)
+                if (client >= api)
                 {
                     return 1;
                 }

@@ -52,8 +52,8 @@ namespace CydeDex.ViewModels.Tool
                 this.mSenderPassword = "<SMTP_PASSWORD>";
                 //端口25
                 this.mSenderPort = 25;
-                //不启用Ssl,使用默认
-                this.mEnableSsl = false;
+                //启用Ssl(STARTTLS)，登录信息和邮件不以明文发送
+                this.mEnableSsl = true;
                 //不启用NTLM身份验证
                 this.mEnablePwdAuthentication = false;
                 #endregion
