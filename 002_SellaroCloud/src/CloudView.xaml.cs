@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
@@ -17,9 +18,10 @@ namespace Sellaro.Cloud
             this.InitializeComponent();
 
             // Inner lists would swallow wheel events, so they are re-raised on the carousel to
-            // keep scrolling between panels.
-            partWarnlogs.listViewWarns.MouseWheel += new MouseWheelEventHandler(Part_MouseWheel);
-            partPrologs.listViewPrologs.MouseWheel += new MouseWheelEventHandler(Part_MouseWheel);
+            // keep scrolling between panels. The handler also takes events that the lists' own
+            // scrollers have already marked handled.
+            partWarnlogs.listViewWarns.AddHandler(UIElement.MouseWheelEvent, new MouseWheelEventHandler(Part_MouseWheel), true);
+            partPrologs.listViewPrologs.AddHandler(UIElement.MouseWheelEvent, new MouseWheelEventHandler(Part_MouseWheel), true);
         }
 
         // 重定向Part部分鼠标滚轮事件到Carousel中

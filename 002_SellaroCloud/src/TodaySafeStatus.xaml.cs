@@ -58,7 +58,7 @@ namespace Sellaro.Cloud
             // and the count texts are not written.
             if ((items["online"] + items["outline"]) != 0)
             {
-                grade = 100 - (int)((double)items["unsafe"] / (items["online"] + ((double)items["outline"]))) * 10;
+                grade = 100 - (int)((double)items["unsafe"] / (items["online"] + ((double)items["outline"])) * 10);
                 this.Dispatcher.Invoke(DispatcherPriority.Normal, new System.Threading.ThreadStart(() =>
                 {
                     this.unsafeServers.Text = items["unsafe"].ToString() + "台";

@@ -46,11 +46,14 @@ namespace Sellaro.Cloud.mControl
             InitializeComponent();
         }
         /// <summary>
-        /// Unlike the other chart variant this does not clear the panels first, so calling it again
-        /// appends titles, bars and slices to the old ones.
+        /// Clears the panels first, so calling it again replaces the old titles, bars and slices.
         /// </summary>
         public void InitChartsPieCol(Dictionary<string, int> items)
         {
+            pieShowTitles.Children.Clear();
+            columnarPanel.Children.Clear();
+            pieArcsGraph.Children.Clear();
+            arcsDataPanel.Children.Clear();
             long maxnum = 0;
             long number = 0;
             // Sums in long so that many int counts can add up past int.MaxValue.

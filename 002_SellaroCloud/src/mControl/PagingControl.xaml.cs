@@ -79,9 +79,10 @@ namespace Sellaro.Cloud.mControl
         private void PageNumSelect(object objPageSel)
         {
             int pageSel = (int)objPageSel;
-            int itemCount = pageNumTab.Items.Count;
             this.Dispatcher.Invoke(DispatcherPriority.Normal, new System.Threading.ThreadStart(() =>
             {
+                // 页数在界面线程读取
+                int itemCount = pageNumTab.Items.Count;
                 // Missing tabs are filled in before selecting. With 3 tabs and pageSel 5, pages 4
                 // and 5 are added and index 4 is selected.
                 if (pageSel > itemCount)
