@@ -427,10 +427,10 @@ namespace CydeDex
                 this.notifyIcon = new NotifyIcon();//实例化控件
 
                 this.notifyIcon.BalloonTipText = string.Format("服务器卫士");//提示气泡的内容
-                this.notifyIcon.ShowBalloonTip(2000);//显示气泡提示框
                 this.notifyIcon.Text = string.Format("服务器卫士");//悬浮文字
                 this.notifyIcon.Icon = new System.Drawing.Icon("logoIcon.ico");//要显示的图标
                 this.notifyIcon.Visible = true;//是否可见
+                this.notifyIcon.ShowBalloonTip(2000);//显示气泡提示框
                 //提示窗口的菜单（默认右击显示）
                 MenuItem show = new MenuItem("显示程序");
                 show.Click += new System.EventHandler(NotifyIconShow);
@@ -538,7 +538,7 @@ namespace CydeDex
         }
         private void Window_Closed(object sender, EventArgs e)
         {
-           
+            CloseDiskIco();
         }
 
         

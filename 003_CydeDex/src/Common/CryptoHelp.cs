@@ -39,7 +39,7 @@ namespace CydeDex.Common
             }
             string inFile = Path.Combine(path, file);
             FileStream fs = new FileStream(inFile, FileMode.OpenOrCreate, FileAccess.Write);
-
+            fs.SetLength(0);
             StreamWriter sw = new StreamWriter(fs);
             sInfo = DEShelper.DESEncrypt(sInfo, PASSWORD);
             sw.WriteLine(sInfo);
@@ -54,15 +54,17 @@ namespace CydeDex.Common
         {
             if (!File.Exists(inFile)) return "";
             FileStream fs = new FileStream(inFile, FileMode.Open, FileAccess.Read);
-            StreamReader sw = new StreamReader(fs);
-            string line = sw.ReadLine();
-            if (line.Length > 0)
+            using (StreamReader sw = new StreamReader(fs))
             {
-                line = DEShelper.DESDecrypt(line, PASSWORD);
-                line = line.Substring(0, line.IndexOf("|"));
+                string line = sw.ReadLine();
+                if (line != null && line.Length > 0)
+                {
+                    line = DEShelper.DESDecrypt(line, PASSWORD);
+                    line = line.Substring(0, line.IndexOf("|"));
+                }
+                sw.Close();
+                return line;
             }
-            sw.Close();
-            return line;
         }
 
         /// <summary>
@@ -100,15 +102,17 @@ namespace CydeDex.Common
         {
             if (!File.Exists(inFile)) return null;
             FileStream fs = new FileStream(inFile, FileMode.Open, FileAccess.Read);
-            StreamReader sw = new StreamReader(fs);
-            List<string> sInfo = new List<string>();
-            string line = "";
-            while ((line=sw.ReadLine())!=null )
+            using (StreamReader sw = new StreamReader(fs))
             {
-                sInfo.Add(DEShelper.DESDecrypt(line, PASSWORD));
+                List<string> sInfo = new List<string>();
+                string line = "";
+                while ((line=sw.ReadLine())!=null )
+                {
+                    sInfo.Add(DEShelper.DESDecrypt(line, PASSWORD));
+                }
+                sw.Close();
+                return sInfo;
             }
-            sw.Close();
-            return sInfo;
         }
 
     }

@@ -232,7 +232,7 @@ namespace CydeDex.Common
                 {
                     arg += "{" + index + "}" + ",";
                 }
-                CryptoHelp.EncryptFile(string.Format(arg, args), path, file);
+                CryptoHelp.EncryptFile(string.Format(arg.TrimEnd(','), args), path, file);
             }
             catch
             { }

@@ -114,14 +114,16 @@ namespace CydeDex.ModelWin
                 // 更新配置文件地址
                 string fileUrl = string.Format("http://{0}/{1}", updateUrl, configName);
                 // 1下载配置文件
-                WebClient client = new WebClient();
-                if (!Directory.Exists(updatePath))
+                using (WebClient client = new WebClient())
                 {
-                    Directory.CreateDirectory(updatePath);
+                    if (!Directory.Exists(updatePath))
+                    {
+                        Directory.CreateDirectory(updatePath);
+                    }
+                    // The downloaded file overwrites any earlier copy under path_update, so the parse
+                    // below always reads the latest download.
+                    client.DownloadFile(fileUrl, Path.Combine(updatePath, configName));
                 }
-                // The downloaded file overwrites any earlier copy under path_update, so the parse
-                // below always reads the latest download.
-                client.DownloadFile(fileUrl, Path.Combine(updatePath, configName));
             }
             catch (Exception)
             {

@@ -158,8 +158,8 @@ namespace CydeDex.ViewModels
             }
             else//够十条
             {
-                // A full page replaces the list but leaves the style unchanged.
                 AllWarnsLogList = _tempWarnsLogList;
+                WarnlogPageShowStyle = 3;
             }
         }
 
